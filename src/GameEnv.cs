@@ -286,13 +286,13 @@ using System.Windows.Forms;
                     // player.
                     if (left_pressed)
                     {
-                        player.dir = Direction.left;
+                        player.dir = Direction.LEFT;
                         player.dx = -6;
                     }
                     else
                         if (right_pressed)
                         {
-                            player.dir = Direction.right;
+                            player.dir = Direction.RIGHT;
                             player.dx = 6;
                         }
                         else
@@ -313,7 +313,7 @@ using System.Windows.Forms;
                 {
                     // Player bullets start at the edge the player faces, at height f_offset, and
                     // move 7 px per tick. They are flagged false, so they never hit the player.
-                    if (player.dir == Direction.right)
+                    if (player.dir == Direction.RIGHT)
                         bullets.Add(new Bullet(false, player.x + player.width, player.y + player.f_offset,
                                38, 20, 7, 0, bullet_right));
                     else
@@ -839,7 +839,7 @@ using System.Windows.Forms;
                                 // only when facing the player.
                                 temp = boss.x - player.x;
                                 int temp1 = Math.Abs(boss.y - player.y);
-                                if ((temp > 0 && boss.dir == Direction.left) || (temp < 0 && boss.dir == Direction.right))
+                                if ((temp > 0 && boss.dir == Direction.LEFT) || (temp < 0 && boss.dir == Direction.RIGHT))
                                 {
                                     temp = Math.Abs(temp);
                                     // если расстояние по горизонтали подходящее и пушка перезарядилась - стреляем
@@ -853,7 +853,7 @@ using System.Windows.Forms;
                                         // unlike FlyingPerson there is no distance cap. Shots go
                                         // down at 45 degrees toward the player.
                                         boss.fire_timeout = 100;
-                                        if (boss.dir == Direction.left)
+                                        if (boss.dir == Direction.LEFT)
                                             bullets.Add(new Bullet(true, boss.x - 33, boss.y + boss.height,
                                                     33, 35, -7, 7, bullet2_left));
                                         else
