@@ -44,7 +44,7 @@ using System.Windows.Forms;
         private Bitmap load_pic(string filename)
         {
             Bitmap tmp;
-            tmp = new Bitmap(Application.StartupPath + @"\pics\" + filename);
+            tmp = new Bitmap(System.IO.Path.Combine(Application.StartupPath, "pics", filename));
             return tmp;
         }
 
