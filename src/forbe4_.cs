@@ -78,7 +78,7 @@ class JumpingPerson
     this.width = width;
     this.height = height;
     this.h_margin = h_margin;
-    v_margin = v_margin;
+    v_margin = w_margin;
     this.dx = dx;
     this.dy = dy;
     is_jumping = false;
@@ -231,7 +231,7 @@ class FlyingPerson
     this.width = width;
     this.height = height;
     this.h_margin = h_margin;
-    v_margin = v_margin;
+    v_margin = w_margin;
     this.dx = dx;
     this.dy = dy;
     pic_i = 0;
