@@ -39,6 +39,11 @@ class TestForm : Game.Form1
                 .Invoke(this, new object[] { null, EventArgs.Empty });
     }
 
+    public bool running
+    {
+        get { return ((Timer)typeof(Game.Form1).GetField("timer1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this)).Enabled; }
+    }
+
     public GameEnv gm
     {
         get { return (GameEnv)typeof(Game.Form1).GetField("gm", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); }
