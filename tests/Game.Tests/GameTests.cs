@@ -8,6 +8,11 @@ using static Env;
 
 public class GameTests
 {
+    // Spawn a walker or a flyer; no other roll comes up 0, so nothing jumps or fires by chance.
+    static Rolls walker = new Rolls(max => max == 3 ? 0 : max - 1);
+
+    static Rolls flyer = new Rolls(max => max == 3 ? 1 : max - 1);
+
     [Fact]
     public void Start_draws_background_player_and_three_hearts()
     {
@@ -26,7 +31,7 @@ public class GameTests
     {
         // A walker (v_margin 5) stands still in y; a bullet whose bottom is 2 px into its picture
         // misses, one level with its middle burns it.
-        var gm = new_game(rolls: new Rolls(max => max == 3 ? 0 : max - 1));
+        var gm = new_game(rolls: walker);
         gm.process();
         var w = (JumpingPerson)get<ArrayList>(gm, "monsters1")[0];
         w.x = 400;
@@ -39,7 +44,7 @@ public class GameTests
 
         // A flyer (v_margin 30) heading for a low goal moves 5 down before the hit test; the
         // bullet's bottom is 20 px into its moved picture.
-        gm = new_game(rolls: new Rolls(max => max == 3 ? 1 : max - 1));
+        gm = new_game(rolls: flyer);
         gm.process();
         var f = (FlyingPerson)get<ArrayList>(gm, "monsters2")[0];
         f.x = 400;
@@ -52,7 +57,6 @@ public class GameTests
         Assert.False(f.is_alive);
     }
 
-    static Rolls walker = new Rolls(max => max == 3 ? 0 : max - 1);
 
     static int monster_count(GameEnv gm)
     {
@@ -154,7 +158,7 @@ public class GameTests
     [Fact]
     public void A_flyer_fires_a_diagonal_shot_only_from_above_at_the_right_distance()
     {
-        var gm = new_game(rolls: new Rolls(max => max == 3 ? 1 : max - 1));
+        var gm = new_game(rolls: flyer);
         gm.process();
         var f = (FlyingPerson)get<ArrayList>(gm, "monsters2")[0];
         // Level with its goal at 200 it turns up to 195, 145 above the player.
