@@ -456,14 +456,19 @@ class Player : JumpingPerson
     if (x > 400 && dx > 0)
     {
       // The view scrolls instead of the player only while the right edge (left_offset + 800) is
-      // short of 5187. After that, the player walks on until x reaches 800 - width.
+      // short of 5187. After that, the view stands still and the player walks on until x reaches
+      // 800 - width.
       if (Module1.left_offset + 800 < 5187)
       {
         Module1.left_offset += dx;
         Module1.is_scrolling = true;
       }
-      else if (dx <= 0 || x <= 800 - width)
-        x += dx;
+      else
+      {
+        Module1.is_scrolling = false;
+        if (dx <= 0 || x <= 800 - width)
+          x += dx;
+      }
     }
     else
     {

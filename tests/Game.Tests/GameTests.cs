@@ -74,6 +74,12 @@ public class GameTests
         run(gm, 50);
         Assert.Equal(4392, Module1.left_offset);
         Assert.Equal(660, p.x);
+        // The view stood still, so the next game's first monster moves only its own 5 px.
+        p.health = 0;
+        gm.process();
+        gm = new_game(rolls: walker);
+        gm.process();
+        Assert.Equal(795, ((JumpingPerson)get<ArrayList>(gm, "monsters1")[0]).x);
     }
 
     [Fact]
