@@ -274,8 +274,11 @@ class FlyingPerson
       }
       else if (y >= goal_y - 5 && y <= goal_y + 5)
         goal_y = -1;
-      // The speed is always 5 toward the target, or 0 when level with it.
-      dy = Math.Sign(goal_y - y) * 5;
+      // The speed is always 5 toward the target, or 0 when level with it or with no target.
+      if (goal_y < 0)
+        dy = 0;
+      else
+        dy = Math.Sign(goal_y - y) * 5;
       y += dy;
       step_counter++;
       if (step_counter >= 5)

@@ -167,7 +167,7 @@ public class GameTests
         var gm = new_game(rolls: flyer);
         gm.process();
         var f = (FlyingPerson)get<ArrayList>(gm, "monsters2")[0];
-        // Level with its goal at 200 it turns up to 195, 145 above the player.
+        // Level with its goal at 200 it stays there, 140 above the player.
         f.y = f.goal_y = 200;
         f.x = 705;
         gm.process();
