@@ -482,7 +482,7 @@ using System.Windows.Forms;
                             f.move();
 
                             // стреляем, если чудовище выше игрока
-                            if (f.y < player.y)
+                            if (f.is_alive && f.y < player.y)
                             {
                                 // The horizontal gap is measured to the player's right edge, and
                                 // the vertical gap to the player's top.
@@ -570,7 +570,7 @@ using System.Windows.Forms;
                                         m.jump();
                                     }
                                     // стреляем, если перезарядились и выпал случай
-                                    else if (m.fire_pause <= 0 && rnd.Next(60) == 0)
+                                    else if (m.is_alive && m.fire_pause <= 0 && rnd.Next(60) == 0)
                                     {
                                         // The monster shoots only on a tick where it is on the
                                         // ground and did not just jump. Once fire_pause has run
