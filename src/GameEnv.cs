@@ -229,6 +229,7 @@ using System.Windows.Forms;
 
             // A single copy from buffer to the window means a partly drawn frame is never shown.
             g.DrawImage(buffer, src); // копируем изображение из памяти
+            ng.Dispose();
             
 
         }
@@ -920,6 +921,7 @@ using System.Windows.Forms;
             g.DrawString(message, f, Brushes.Green,
                 (800 - width) / 2,
                 (600 - height) / 2);
+            f.Dispose();
         }
         
     }

@@ -19,6 +19,11 @@ namespace Game
         /// </summary>
         static GameEnv gm;
 
+        /// <summary>
+        /// The window's graphics, made once and handed to every new game.
+        /// </summary>
+        private Graphics g;
+
 		public Form1()
 		{
 			//
@@ -26,9 +31,10 @@ namespace Game
 			//
 			InitializeComponent();
 
-            // CreateGraphics draws straight onto the client area, and GameEnv keeps this object
-            // for the whole run.
-            gm = new GameEnv(this.CreateGraphics());
+            // CreateGraphics draws straight onto the client area, and each GameEnv keeps this
+            // object for its whole run.
+            g = this.CreateGraphics();
+            gm = new GameEnv(g);
 			
 			timer1.Enabled = true;
 		}
@@ -111,7 +117,7 @@ namespace Game
             if (e.KeyCode == Keys.Return && gm.game_in_progress == false)
             {
                 // The timer was stopped in timer1_Tick, and a new GameEnv resets all game state.
-                gm = new GameEnv(this.CreateGraphics());
+                gm = new GameEnv(g);
                 timer1.Enabled = true;
             }
             else
