@@ -95,3 +95,17 @@ static class Env
         bullets(gm).Add(is_monsters ? new Bullet(true, x, y, 33, 35, 0, 0, null) : new Bullet(false, x, y, 38, 20, 0, 0, null));
     }
 }
+
+static class Program
+{
+    /// <summary>
+    /// xunit's runner leaves a watchdog starting on the thread pool as it returns, and Mono can
+    /// abort at exit while that thread is still setting up its timer; a short wait lets it settle.
+    /// </summary>
+    static int Main(string[] args)
+    {
+        int result = Xunit.Runner.InProc.SystemConsole.ConsoleRunner.Run(args).GetAwaiter().GetResult();
+        System.Threading.Thread.Sleep(200);
+        return result;
+    }
+}
