@@ -31,11 +31,10 @@ using System.Windows.Forms;
         private bool boss_defeated;
 
         /// <summary>
-        /// Form1's key handlers write these flags and process() reads them once per tick. The X key
-        /// drives alt_pressed.
+        /// Form1's key handlers write these flags and process() reads them once per tick.
         /// </summary>
         public bool game_in_progress,
-            left_pressed, right_pressed, space_pressed, alt_pressed;
+            left_pressed, right_pressed, space_pressed, x_pressed;
 
         /// <summary>
         /// Paths are relative to the executable's folder, so the pics directory must sit beside it.
@@ -67,7 +66,7 @@ using System.Windows.Forms;
             Module1.finish = false;
             boss_defeated = false;
 
-            alt_pressed = space_pressed = right_pressed = left_pressed = false;
+            x_pressed = space_pressed = right_pressed = left_pressed = false;
             monster_pause = 0;
 
             bullets = new ArrayList();
@@ -310,7 +309,7 @@ using System.Windows.Forms;
                 if (player.fire_pause > 0) player.fire_pause--;
 
                 // обрабатываем нажатие на X (стрельба игрока), если позволено сделать выстрел и босс еще не побежден
-                if (alt_pressed && player.fire_pause <= 0 && !boss_defeated)
+                if (x_pressed && player.fire_pause <= 0 && !boss_defeated)
                 {
                     // Player bullets start at the edge the player faces, at height f_offset, and
                     // move 7 px per tick. They are flagged false, so they never hit the player.

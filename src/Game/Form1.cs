@@ -123,7 +123,7 @@ namespace Game
             else
             {
                 if (e.KeyCode == Keys.X)
-                    gm.alt_pressed = true;
+                    gm.x_pressed = true;
                 if (e.KeyCode == Keys.Left)
                     gm.left_pressed = true;
                 if (e.KeyCode == Keys.Right)
@@ -140,7 +140,7 @@ namespace Game
         {
             // считываем состояния кнопок, изменение на false означает отпущение кнопки
             if (e.KeyCode == Keys.X)
-                gm.alt_pressed = false;
+                gm.x_pressed = false;
             if (e.KeyCode == Keys.Left)
                 gm.left_pressed = false;
             if (e.KeyCode == Keys.Right)

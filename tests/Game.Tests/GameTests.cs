@@ -322,7 +322,7 @@ public class GameTests
         }
         Assert.Equal(15, hits);
         shot(gm, true, 700, 100);
-        gm.alt_pressed = true;
+        gm.x_pressed = true;
         run(gm, 150);
         Assert.Empty(bullets(gm));
         var girl = get<Girl>(gm, "girl");
