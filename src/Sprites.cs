@@ -71,14 +71,14 @@ class JumpingPerson
   
   public float jumping_sum;
   
-  public JumpingPerson(int x, int y, int width, int height, int h_margin, int w_margin, int dx, int dy, Bitmap left, Bitmap left2, Bitmap right, Bitmap right2)
+  public JumpingPerson(int x, int y, int width, int height, int h_margin, int v_margin, int dx, int dy, Bitmap left, Bitmap left2, Bitmap right, Bitmap right2)
   {
     this.x = x;
     this.y = y;
     this.width = width;
     this.height = height;
     this.h_margin = h_margin;
-    v_margin = w_margin;
+    this.v_margin = v_margin;
     this.dx = dx;
     this.dy = dy;
     is_jumping = false;
@@ -224,14 +224,14 @@ class FlyingPerson
   
   public int step_counter;
   
-  public FlyingPerson(int x, int y, int width, int height, int h_margin, int w_margin, int dx, int dy, Bitmap left, Bitmap left2, Bitmap right, Bitmap right2)
+  public FlyingPerson(int x, int y, int width, int height, int h_margin, int v_margin, int dx, int dy, Bitmap left, Bitmap left2, Bitmap right, Bitmap right2)
   {
     this.x = x;
     this.y = y;
     this.width = width;
     this.height = height;
     this.h_margin = h_margin;
-    v_margin = w_margin;
+    this.v_margin = v_margin;
     this.dx = dx;
     this.dy = dy;
     pic_i = 0;
@@ -303,7 +303,7 @@ class Boss : FlyingPerson
   
   public int health;
   
-  public Boss(int x, int y, int width, int height, int h_margin, int w_margin, int dx, int dy, Bitmap left, Bitmap left2, Bitmap right, Bitmap right2) : base(x, y, width, height, h_margin, w_margin, dx, dy, left, left2, right, right2)
+  public Boss(int x, int y, int width, int height, int h_margin, int v_margin, int dx, int dy, Bitmap left, Bitmap left2, Bitmap right, Bitmap right2) : base(x, y, width, height, h_margin, v_margin, dx, dy, left, left2, right, right2)
   {
     // The boss takes 15 hits; the player gets 3.
     health = 15;
@@ -408,7 +408,7 @@ class FiringPerson : JumpingPerson
   
   public int fire_pause;
   
-  public FiringPerson(int x, int y, int width, int height, int h_margin, int w_margin, int f_offset, int dx, int dy, Bitmap left, Bitmap left2, Bitmap right, Bitmap right2) : base(x, y, width, height, h_margin, w_margin, dx, dy, left, left2, right, right2)
+  public FiringPerson(int x, int y, int width, int height, int h_margin, int v_margin, int f_offset, int dx, int dy, Bitmap left, Bitmap left2, Bitmap right, Bitmap right2) : base(x, y, width, height, h_margin, v_margin, dx, dy, left, left2, right, right2)
   {
     this.f_offset = f_offset;
     fire_pause = 0;
@@ -437,7 +437,7 @@ class Player : JumpingPerson
   
   public int d_pause;
   
-  public Player(int x, int y, int width, int height, int h_margin, int w_margin, int f_offset, int dx, int dy, Bitmap left, Bitmap left2, Bitmap right, Bitmap right2) : base(x, y, width, height, h_margin, w_margin, dx, dy, left, left2, right, right2)
+  public Player(int x, int y, int width, int height, int h_margin, int v_margin, int f_offset, int dx, int dy, Bitmap left, Bitmap left2, Bitmap right, Bitmap right2) : base(x, y, width, height, h_margin, v_margin, dx, dy, left, left2, right, right2)
   {
     this.f_offset = f_offset;
     d_pause = 0;
