@@ -42,9 +42,7 @@ using System.Windows.Forms;
         /// </summary>
         private Bitmap load_pic(string filename)
         {
-            Bitmap tmp;
-            tmp = new Bitmap(System.IO.Path.Combine(Application.StartupPath, "pics", filename));
-            return tmp;
+            return new Bitmap(System.IO.Path.Combine(Application.StartupPath, "pics", filename));
         }
 
         /// <summary>
@@ -138,8 +136,7 @@ using System.Windows.Forms;
         {
             // прорисовка игровой среды, а также отдельных объектов
 
-            Graphics ng = null;
-            ng = Graphics.FromImage(buffer); // создаем универсальный графический объект
+            Graphics ng = Graphics.FromImage(buffer); // создаем универсальный графический объект
 
             Rectangle dest, hpos;
             Point src;
@@ -901,12 +898,11 @@ using System.Windows.Forms;
         {
             // выводим сообщения об окончании игры
             string message;
-            Font f = null;
 
             Rectangle rct = new Rectangle(0, 0, 800, 600);
             g.FillRectangle(Brushes.Gold, rct);
 
-            f = new Font("Tahoma", 16, FontStyle.Bold);
+            Font f = new Font("Tahoma", 16, FontStyle.Bold);
 
             message = "Game over, press Enter to continue";
 

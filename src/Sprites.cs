@@ -167,14 +167,12 @@ class JumpingPerson
   public int get_depth(int x)
   {
     x += Module1.left_offset + h_margin;
-    int result;
     // The screen x plus left_offset and h_margin gives a level position. These two level ranges
     // are pits and return -1; anywhere else returns 10. Callers only test the sign.
     if (x >= 1336 && x <= 1446 || x >= 3670 && x <= 3740)
-      result = -1;
+      return -1;
     else
-      result = 10;
-    return result;
+      return 10;
   }
 }
 
@@ -254,7 +252,6 @@ class FlyingPerson
   
   public void move()
   {
-    Random random = null;
     if (!is_alive)
       dis_timeout--;
     else
@@ -267,7 +264,7 @@ class FlyingPerson
         x += dx;
       if (goal_y < 0)
       {
-        random = new Random();
+        Random random = new Random();
         // goal_y is -1 when there is no target. A new height from 0 to 659 is picked; once y is
         // within 5 of it, the target is cleared for the next tick.
         goal_y = random.Next(660);
@@ -312,7 +309,6 @@ class Boss : FlyingPerson
   
   public void move()
   {
-    Random random = null;
     if (fire_timeout > 0)
       fire_timeout--;
     step_counter++;
@@ -329,7 +325,7 @@ class Boss : FlyingPerson
     // horizontal speed, it picks a random side at 5.
     if (y <= 0)
     {
-      random = new Random();
+      Random random = new Random();
       if (random.Next(36) == 0)
         dy = 5;
       else
