@@ -147,7 +147,7 @@ class JumpingPerson
         dy += (int) Math.Round(jumping_sum);
         // Landing needs three things: falling (dy > 0), not over a pit, and feet between 580 and
         // 600. The 20-pixel band lets a fall of up to about 20 pixels per tick still be caught.
-        if (get_depth(x) >= 0 && dy > 0 && y + height >= 580 && dy > 0 && y + height <= 600)
+        if (get_depth(x) >= 0 && dy > 0 && y + height >= 580 && y + height <= 600)
         {
           dy = 0;
           is_jumping = false;
@@ -497,7 +497,7 @@ class Player : JumpingPerson
     {
       jumping_sum = (float) (jumping_sum + 0.02);
       dy += (int) Math.Round(jumping_sum);
-      if (get_depth(x) >= 0 && dy > 0 && y + height >= 580 && dy > 0 && y + height <= 600)
+      if (get_depth(x) >= 0 && dy > 0 && y + height >= 580 && y + height <= 600)
       {
         dy = 0;
         is_jumping = false;
