@@ -240,7 +240,7 @@ using System.Windows.Forms;
         {
             // основной игровой процесс
 
-            int temp;
+            int gap_x;
 
             // финиш
 
@@ -483,15 +483,15 @@ using System.Windows.Forms;
                             {
                                 // The horizontal gap is measured to the player's right edge, and
                                 // the vertical gap to the player's top.
-                                temp = Math.Abs(f.x - player.x - player.width); // расстояние по горизонтали
-                                int plr = Math.Abs(f.y - player.y); // расстояние по вертикали
+                                gap_x = Math.Abs(f.x - player.x - player.width); // расстояние по горизонтали
+                                int gap_y = Math.Abs(f.y - player.y); // расстояние по вертикали
 
                                 // если расстояние по горизонтали подходящее и пушка разогрелась - жахаем
                                 if (
                                 f.fire_timeout <= 0 &&
-                                temp >= plr - 50 &&
-                                temp <= plr + 50 &&
-                                temp <= 200
+                                gap_x >= gap_y - 50 &&
+                                gap_x <= gap_y + 50 &&
+                                gap_x <= 200
                                 )
                                 {
                                     // The monster fires only from above, when the horizontal gap
@@ -832,18 +832,18 @@ using System.Windows.Forms;
                         if (boss.dx != 0)
                             if (boss.y < player.y)
                             {
-                                // temp > 0 means the player is left of the boss. The boss fires
+                                // gap_x > 0 means the player is left of the boss. The boss fires
                                 // only when facing the player.
-                                temp = boss.x - player.x;
-                                int temp1 = Math.Abs(boss.y - player.y);
-                                if ((temp > 0 && boss.dir == Direction.LEFT) || (temp < 0 && boss.dir == Direction.RIGHT))
+                                gap_x = boss.x - player.x;
+                                int gap_y = Math.Abs(boss.y - player.y);
+                                if ((gap_x > 0 && boss.dir == Direction.LEFT) || (gap_x < 0 && boss.dir == Direction.RIGHT))
                                 {
-                                    temp = Math.Abs(temp);
+                                    gap_x = Math.Abs(gap_x);
                                     // если расстояние по горизонтали подходящее и пушка перезарядилась - стреляем
                                     if (
                                     boss.fire_timeout <= 0 &&
-                                    temp >= temp1 - 100 &&
-                                    temp <= temp1 + 100
+                                    gap_x >= gap_y - 100 &&
+                                    gap_x <= gap_y + 100
                                     )
                                     {
                                         // The window is ±100 px around the vertical gap, and
